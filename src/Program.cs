@@ -151,7 +151,7 @@ namespace LoadTestApp
                     for (int i = 0; i < instances; i++)
                     {
                         string insertParameters = " " + QuoteArgument(participant) + " " + QuoteArgument(group) + " " + QuoteArgument(id) + " " + QuoteArgument(projectName) + " " + QuoteArgument(projectDescription);
-                        System.Diagnostics.Process.Start("StudentAppFinal.exe ", insertParameters);
+                        System.Diagnostics.Process.Start("StudentAppFinal.exe", insertParameters);
                         Console.WriteLine("Instance Created " + (i + 1));
 
                     }

@@ -20,6 +20,7 @@ namespace LoadTestApp.Tests
         {
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(Bin, "Test_config.txt"), Path.Combine(folder, "Test_config.txt"));
+            File.Copy(Path.Combine(Bin, "StudentAppFinal.exe"), Path.Combine(folder, "StudentAppFinal.exe"));
         }
 
         public void Dispose()
@@ -103,6 +104,39 @@ namespace LoadTestApp.Tests
             StringBuilder app = new StringBuilder();
             Start("LoadTestApp.exe", "", app);
             WaitFor(app, "Failed to connect with master driver app");
+        }
+
+        [Fact]
+        public void LaunchesInstancesWithTestDetailsAtTestTime()
+        {
+            if (DateTime.Now.Second > 45)
+            {
+                Thread.Sleep((61 - DateTime.Now.Second) * 1000);
+            }
+            StartMaster("2 7 " + DateTime.Now.ToString("h:mm") + " \"Ann \\\"A\\\" Lee\" G1 Proj \"C:\\dir\\x\"");
+            StringBuilder app = new StringBuilder();
+            Start("LoadTestApp.exe", "", app);
+
+            WaitFor(app, "Instance Created 2");
+            string log = Path.Combine(folder, "StudentAppFinal.log");
+            for (int i = 0; i < 100 && (!File.Exists(log) || File.ReadAllLines(log).Length < 2); i++)
+            {
+                Thread.Sleep(100);
+            }
+            string line = "Ann \"A\" Lee | G1 | 7 | Proj | C:\\dir\\x";
+            Assert.Equal(new[] { line, line }, File.ReadAllLines(log));
+        }
+
+        [Fact]
+        public void LaunchesNothingBeforeTestTime()
+        {
+            StringBuilder master = StartMaster("1 7 " + DateTime.Now.AddMinutes(5).ToString("h:mm") + " Ann G1 Proj Desc");
+            StringBuilder app = new StringBuilder();
+            Start("LoadTestApp.exe", "", app);
+
+            WaitFor(master, ") -> No");
+            Assert.DoesNotContain("Starting....", app.ToString());
+            Assert.False(File.Exists(Path.Combine(folder, "StudentAppFinal.log")));
         }
     }
 }
