@@ -46,10 +46,11 @@ namespace LoadTestApp.Tests
             info.WorkingDirectory = folder;
             info.EnvironmentVariables["PATH"] = Path.GetFullPath(Path.Combine(Bin, "../../../../../stubs")) + ":" + Environment.GetEnvironmentVariable("PATH");
             Process process = new Process { StartInfo = info };
-            process.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
+            DataReceivedEventHandler append = (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
+            process.OutputDataReceived += append;
+            process.ErrorDataReceived += append;
             process.Start();
             process.BeginOutputReadLine();
-            process.ErrorDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
             process.BeginErrorReadLine();
             processes.Add(process);
             return process;
@@ -86,11 +87,11 @@ namespace LoadTestApp.Tests
             StringBuilder app = new StringBuilder();
             Process process = Start("LoadTestApp.exe", "", app);
 
-            WaitFor(app, "Enxter EXIT");
+            string output = WaitFor(app, "Enxter EXIT");
             string time = WaitFor(master, "getTime() -> ").Split(new[] { "getTime() -> " }, StringSplitOptions.None)[1].Split('\r', '\n')[0];
-            Assert.Contains("Connected with Master Testing Application", app.ToString());
-            Assert.Contains("cmd.exe /C time " + time, app.ToString());
-            Assert.Contains("Time Resetted to " + time, app.ToString());
+            Assert.Contains("Connected with Master Testing Application", output);
+            Assert.Contains("cmd.exe /C time " + time, output);
+            Assert.Contains("Time Resetted to " + time, output);
 
             process.StandardInput.WriteLine("exit");
             process.StandardInput.Close();
@@ -135,7 +136,7 @@ namespace LoadTestApp.Tests
             Start("LoadTestApp.exe", "", app);
 
             WaitFor(master, ") -> No");
-            Assert.DoesNotContain("Starting....", app.ToString());
+            Assert.DoesNotContain("Starting....", WaitFor(app, "Timer Started..."));
             Assert.False(File.Exists(Path.Combine(folder, "StudentAppFinal.log")));
         }
     }
