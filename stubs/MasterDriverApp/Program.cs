@@ -27,7 +27,7 @@ namespace MasterDriverApp
 
         public string[] runTest(string ip)
         {
-            string[] answer = test != null && served.Add(ip ?? "") ? test : new[] { "No" };
+            string[] answer = test != null && served.Add(ip) ? test : new[] { "No" };
             Console.WriteLine("runTest(" + ip + ") -> " + string.Join(" | ", answer));
             return answer;
         }
@@ -45,10 +45,11 @@ namespace MasterDriverApp
         static void Main(string[] args)
         {
             MasterTestService.test = args.Length == 7 ? args : null;
+            string address = "http://127.0.0.1:8897/MasterInstructionService/";
             ServiceHost host = new ServiceHost(new MasterTestService());
-            host.AddServiceEndpoint(typeof(IMasterTestService), new BasicHttpBinding(), "http://127.0.0.1:8897/MasterInstructionService/");
+            host.AddServiceEndpoint(typeof(IMasterTestService), new BasicHttpBinding(), address);
             host.Open();
-            Console.WriteLine("Master Driver App stand-in listening on http://127.0.0.1:8897/MasterInstructionService/");
+            Console.WriteLine("Master Driver App stand-in listening on " + address);
             Console.ReadLine();
             host.Close();
         }
