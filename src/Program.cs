@@ -81,7 +81,7 @@ namespace LoadTestApp
             if (File.Exists("Test_config.txt"))
             {
                 var sourcePath1 = File.ReadAllBytes("Test_config.txt");
-                MasterDriverApp_IP = Encoding.Default.GetString(sourcePath1);
+                MasterDriverApp_IP = Encoding.Default.GetString(sourcePath1).Trim();
             }
         }
         public static void StartTimer()
@@ -161,7 +161,7 @@ namespace LoadTestApp
             }
             catch
             {
-
+                throw;
             }
 
         }

@@ -83,6 +83,7 @@ namespace LoadTestApp.Tests
         [Fact]
         public void ConnectsSetsClockToMasterTimeAndExits()
         {
+            File.AppendAllText(Path.Combine(folder, "Test_config.txt"), Environment.NewLine);
             StringBuilder master = StartMaster("");
             StringBuilder app = new StringBuilder();
             Process process = Start("LoadTestApp.exe", "", app);
