@@ -80,8 +80,8 @@ namespace LoadTestApp
         {
             if (File.Exists("Test_config.txt"))
             {
-                var sourcePath1 = File.ReadAllBytes("Test_config.txt");
-                MasterDriverApp_IP = Encoding.Default.GetString(sourcePath1).Trim();
+                var configBytes = File.ReadAllBytes("Test_config.txt");
+                MasterDriverApp_IP = Encoding.Default.GetString(configBytes).Trim();
             }
         }
         public static void StartTimer()
