@@ -15,7 +15,7 @@ namespace LoadTestApp
         static MasterTestServiceClient masterClient;
         private static string MasterDriverApp_IP;
         static System.Timers.Timer timer;
-        private static int seconds = 5000;
+        private static int intervalMilliseconds = 5000;
         static void Main(string[] args)
         {
 
@@ -86,7 +86,7 @@ namespace LoadTestApp
         }
         public static void StartTimer()
         {
-            timer = new System.Timers.Timer(seconds);
+            timer = new System.Timers.Timer(intervalMilliseconds);
 
             timer.Elapsed += new ElapsedEventHandler(onTimerEvent);
 
